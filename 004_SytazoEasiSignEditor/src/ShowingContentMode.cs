@@ -1,0 +1,11 @@
+namespace Sytazo.EasiSign.Editor
+{
+    /// <summary>
+    /// Values are set explicitly, so reordering members keeps their numbers.
+    /// </summary>
+    public enum ShowingContentMode
+    {
+        Cover = 0,
+        Content = 1,
+    }
+}
