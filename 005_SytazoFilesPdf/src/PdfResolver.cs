@@ -49,6 +49,8 @@ namespace Sytazo.Files.Pdf
             var arrFiles = new ArrayList();
             GetFileList(outputDirectory, arrDirs, arrFiles);
             filecoll.AddRange(from object file in arrFiles.Cast<object>() select @file.ToString());
+            // Not every file system lists in name order; the page numbers in the names give it.
+            filecoll.Sort(StringComparer.Ordinal);
             return filecoll;
         }
 
