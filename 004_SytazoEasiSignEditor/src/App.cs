@@ -56,8 +56,7 @@ namespace Sytazo.EasiSign.Editor
         {
             #region 初始化配置
 
-            // Removes whatever dictionary is first in the merged list; RemoveAt throws if the
-            // collection is empty at this point.
+            // Removes the design-time dictionary that App.xaml merges first.
             Resources.MergedDictionaries.RemoveAt(0);
 
             #endregion

@@ -111,6 +111,7 @@ namespace Sytazo.EasiSign.Editor
             Loaded += (sender, args) =>
             {
                 SwitchBorder(DoublePageTopCoverBorder);
+                DynamicChangeLanguage();
                 Closing += (o, eventArgs) =>
                 {
                     // CheckUpdate is disposed only through this handler, which is attached only
@@ -518,7 +519,7 @@ namespace Sytazo.EasiSign.Editor
             // cover brush is built from what TakeWhileNotOnVisualTree returns for that control.
             var page = new MainPageUC
             {
-                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.Relative)))
+                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute)))
                 {
                     Stretch = Stretch.Fill
                 }
@@ -539,7 +540,7 @@ namespace Sytazo.EasiSign.Editor
             if (string.IsNullOrEmpty(path)) return;
             var page = new RightFlipPageUC
             {
-                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.Relative)))
+                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute)))
                 {
                     Stretch = Stretch.Fill
                 }
@@ -557,7 +558,7 @@ namespace Sytazo.EasiSign.Editor
             if (string.IsNullOrEmpty(path)) return;
             var page = new MainPageUC
             {
-                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.Relative)))
+                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute)))
                 {
                     Stretch = Stretch.Fill
                 }
@@ -577,14 +578,14 @@ namespace Sytazo.EasiSign.Editor
             // the open book.
             var rightPage = new RightFlipPageUC
             {
-                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.Relative)))
+                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute)))
                 {
                     Stretch = Stretch.Fill
                 }
             };
             var leftPage = new LeftFlipPageUC
             {
-                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.Relative)))
+                PageImageBrush = new ImageBrush(new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute)))
                 {
                     Stretch = Stretch.Fill
                 }

@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using Microsoft.Win32;
+using Newtonsoft.Json;
 using Velsatec.Application.Service.Common.Update_;
 
 namespace Velsatec.Application.Service.Common
@@ -27,4 +30,46 @@ namespace Velsatec.Application.Service.Common
         public int TimeOut { get; set; }
     }
 
+    /// <summary>
+    /// 参数接口
+    /// </summary>
+    public interface IParam
+    {
+        AppParam AppParam { get; }
+        WebParam WebParam { get; }
+
+        /// <summary>
+        /// 保存到本地配置文件
+        /// </summary>
+        void Save();
+    }
+
+    /// <summary>
+    /// 参数：读自本地配置文件（默认为程序目录下的Param.json）
+    /// </summary>
+    public class Param : IParam
+    {
+        private readonly string _path;
+
+        public AppParam AppParam { get; set; } = new AppParam();
+        public WebParam WebParam { get; set; } = new WebParam { TimeOut = 30000 };
+
+        public Param() : this(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Param.json"))
+        {
+        }
+
+        public Param(string path)
+        {
+            _path = path;
+            if (File.Exists(path))
+            {
+                JsonConvert.PopulateObject(File.ReadAllText(path), this);
+            }
+        }
+
+        public void Save()
+        {
+            File.WriteAllText(_path, JsonConvert.SerializeObject(this, Formatting.Indented));
+        }
+    }
 }

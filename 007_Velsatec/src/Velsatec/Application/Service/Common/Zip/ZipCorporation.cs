@@ -16,9 +16,9 @@ namespace Velsatec.Application.Service.Common.Zip
             string strDestRoot = Path.GetFullPath(strDestFile);
             // Without the trailing separator the prefix test would accept any folder whose name
             // starts with the destination name.
-            if (!strDestRoot.EndsWith("\\", StringComparison.Ordinal))
+            if (!strDestRoot.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))
             {
-                strDestRoot += "\\";
+                strDestRoot += Path.DirectorySeparatorChar;
             }
             //读取压缩文件(zip文件)，准备解压缩
             using (ZipInputStream objZipInputStream = new ZipInputStream(File.OpenRead(strSouceFile)))
@@ -38,13 +38,13 @@ namespace Velsatec.Application.Service.Common.Zip
                         // where the entry really lands.
                         string vTempFile = Path.GetFullPath(strDestFile + "\\" + objZipEntry.Name.Replace("/", "\\"));
                         // Entries resolving outside the destination root are rejected; the
-                        // trailing backslash on the root stops a sibling folder such as "out2"
+                        // trailing separator on the root stops a sibling folder such as "out2"
                         // matching "out".
                         if (!vTempFile.StartsWith(strDestRoot, StringComparison.OrdinalIgnoreCase))
                         {
                             throw new InvalidDataException("Zip entry path is outside the destination folder: " + objZipEntry.Name);
                         }
-                        string vTempDireName = vTempFile.Substring(0, vTempFile.LastIndexOf("\\", StringComparison.Ordinal));
+                        string vTempDireName = vTempFile.Substring(0, vTempFile.LastIndexOf(Path.DirectorySeparatorChar));
 
                         //如果该目录不存在，则创建一个
                         if (!Directory.Exists(vTempDireName))

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Sytazo.Examples.Wpf
+{
+    public partial class App : Application
+    {
+    }
+}
