@@ -6,6 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using EasiSign.Foundation.Services;
 using Sytazo.EasiSign.Utils;
+using Sytazo.IO.Configuration;
 using Sytazo.IO.Log;
 
 namespace EasiSign.Shell
@@ -20,6 +21,13 @@ namespace EasiSign.Shell
         public MainWindow()
         {
             InitializeComponent();
+            Title = Lang.Get("Lang.MainWindow.Title");
+            KeepButton.Content = Lang.Get("Lang.MainWindow.Keep");
+            ClearButton.Content = Lang.Get("Lang.MainWindow.Clear");
+            LotteryButton.Content = Lang.Get("Lang.MainWindow.Lottery");
+            PasswordTextBlock.Text = Lang.Get("Lang.MainWindow.Password");
+            PasswordOkButton.Content = Lang.Get("Lang.MainWindow.Confirm");
+            PasswordCancelButton.Content = Lang.Get("Lang.MainWindow.Cancel");
             if (!string.IsNullOrEmpty(ServiceManager.MainBackgroundPath))
             {
                 RootGrid.Background = new ImageBrush(new BitmapImage(new Uri(ServiceManager.MainBackgroundPath, UriKind.RelativeOrAbsolute))) { Stretch = Stretch.Fill };

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 
 namespace Sytazo.EasiSign.Editor
@@ -18,6 +19,9 @@ namespace Sytazo.EasiSign.Editor
                     Brushes.Black, Brushes.White, Brushes.Red, Brushes.Orange, Brushes.Yellow, Brushes.Green,
                     Brushes.Blue, Brushes.Purple
                 };
+            // Clicks of the pickers (the combo boxes' drop-down toggles too) are handled here, so the main
+            // window's ButtonBase.Click does not end the title editing and hide this panel.
+            AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler((sender, e) => e.Handled = true));
         }
 
         #region 事件
@@ -49,8 +53,6 @@ namespace Sytazo.EasiSign.Editor
 
         private void BoldToggleButton_OnClick(object sender, RoutedEventArgs e)
         {
-            // Handled, so the main window's ButtonBase.Click does not end the title editing.
-            e.Handled = true;
             FontWeightEdited?.Invoke(this, new TextEditArgs
                 {
                     FontWeight = BoldToggleButton.IsChecked == true ? FontWeights.Bold : FontWeights.Normal

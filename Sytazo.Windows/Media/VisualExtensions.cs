@@ -1,6 +1,8 @@
+using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 
 namespace Sytazo.Windows.Media
 {
@@ -14,6 +16,8 @@ namespace Sytazo.Windows.Media
         /// </summary>
         public static BitmapSource TakeWhileNotOnVisualTree(this FrameworkElement element)
         {
+            // 先让尚未生效的绑定（如 ElementName）在渲染前生效。
+            element.Dispatcher.Invoke(DispatcherPriority.DataBind, new Action(() => { }));
             var size = new Size(element.Width, element.Height);
             element.Measure(size);
             element.Arrange(new Rect(size));

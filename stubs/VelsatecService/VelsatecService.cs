@@ -98,7 +98,7 @@ namespace VelsatecService
                             }
                             catch (IOException)
                             {
-                                // The program has gone (002 disconnects right after sending); the job goes on.
+                                // The program has gone; the job goes on.
                             }
                         });
                     }

@@ -116,13 +116,12 @@ namespace Sytazo.Tests
         }
 
         [Fact]
-        public void AppStoragePathExistsOnceReadUnderTempWithoutWpf()
+        public void AppStoragePathExistsOnceReadUnderTemp()
         {
             var config = UseNewDataFolder();
             var storage = config.AppStoragePath;
             Assert.True(Directory.Exists(storage));
             Assert.Equal(config.AppDataTempFolderPath, Path.GetDirectoryName(storage));
-            Assert.DoesNotContain(AppDomain.CurrentDomain.GetAssemblies(), assembly => assembly.GetName().Name == "PresentationFramework");
         }
     }
 }

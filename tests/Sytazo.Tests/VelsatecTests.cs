@@ -133,7 +133,13 @@ namespace Sytazo.Tests
         [Fact]
         public void GetMacGivesThisMachinesAddress()
         {
-            Assert.Matches(new Regex("^([0-9A-F]{2}:){5}[0-9A-F]{2}$"), Mac.GetMac());
+            // A machine with no network card but loopback has no address to give.
+            var connected = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Any(n =>
+                n.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback &&
+                n.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up && n.GetIPProperties().UnicastAddresses.Any());
+            var mac = Mac.GetMac();
+            if (connected) Assert.Matches(new Regex("^([0-9A-F]{2}:){5}[0-9A-F]{2}$"), mac);
+            else Assert.Null(mac);
         }
 
         [Fact]
@@ -202,14 +208,21 @@ namespace Sytazo.Tests
             sender.MessageReceived += answers.Add;
             try
             {
-                sender.Send(MessageType.PrepareUpdate);
-                Assert.True(answers.TryTake(out var json, 20000));
-                var answer = json.ToObject<ComMessage>();
-                Assert.Equal("EasiNote", answer.AppName);
-                Assert.Equal(UpdateResult.Updatable, answer.EventArgs.Result);
-                Assert.True(JsonResolver.ToObject<PrepareUpdateInfo>(answer.EventArgs.Exception).IsPreparationCompleted);
+                string json;
+                // A second preparation (the update window opened again) is answered as the first.
+                for (var i = 0; i < 2; i++)
+                {
+                    sender.Send(MessageType.PrepareUpdate);
+                    Assert.True(answers.TryTake(out json, 20000));
+                    var answer = json.ToObject<ComMessage>();
+                    Assert.Equal("EasiNote", answer.AppName);
+                    Assert.Equal(UpdateResult.Updatable, answer.EventArgs.Result);
+                    Assert.True(JsonResolver.ToObject<PrepareUpdateInfo>(answer.EventArgs.Exception).IsPreparationCompleted);
+                }
                 server.Stop();
+                // The answer still comes when the sender disposes right after sending (as 002 does).
                 sender.Send(MessageType.PrepareUpdate);
+                sender.Dispose();
                 Assert.True(answers.TryTake(out json, 20000));
                 Assert.Equal(UpdateResult.NetworkUnavailable, json.ToObject<ComMessage>().EventArgs.Result);
             }

@@ -85,6 +85,8 @@ namespace Velsatec.Application.Service.Common
                 return null;
             }
             ZipCorporation.DeCompressionZip(filePathInfo.UpdatePackagePath, filePathInfo.UpdatePackageFolderPath);
+            // 完整的包不留下：再次准备时续传会请求包末尾之后的范围而失败
+            File.Delete(filePathInfo.UpdatePackagePath);
             return filePathInfo;
         }
 
@@ -96,7 +98,6 @@ namespace Velsatec.Application.Service.Common
             CopyFolder(filePathInfo.OriginPackagePath, filePathInfo.TargetPackagePath);
             CopyFolder(filePathInfo.UpdatePackageFolderPath, filePathInfo.TargetPackagePath);
             Directory.Delete(filePathInfo.UpdatePackageFolderPath, true);
-            File.Delete(filePathInfo.UpdatePackagePath);
             param.AppParam.AppVersion = updateInfo.TargtargetVersionCode;
             param.Save();
         }

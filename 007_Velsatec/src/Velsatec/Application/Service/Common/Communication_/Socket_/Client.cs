@@ -90,6 +90,10 @@ namespace Velsatec.Application.Service.Common.Communication_.Socket_
                 catch (ObjectDisposedException)
                 {
                 }
+                finally
+                {
+                    _tcpClient.Close();
+                }
             }) { IsBackground = true }.Start();
         }
 
@@ -101,9 +105,19 @@ namespace Velsatec.Application.Service.Common.Communication_.Socket_
             _writer?.WriteLine(message);
         }
 
+        /// <summary>
+        /// 结束发送；已发消息的回答仍会收到，服务断开后读线程关闭连接
+        /// </summary>
         public void Dispose()
         {
-            _tcpClient?.Close();
+            try
+            {
+                _tcpClient.Client.Shutdown(SocketShutdown.Send);
+            }
+            catch (Exception)
+            {
+                _tcpClient?.Close();
+            }
         }
     }
 }
