@@ -22,7 +22,7 @@ namespace Sytazo.Examples
                     var document = new PdfImageDocument { PageWidth = int.Parse(args[2]), PageHeight = int.Parse(args[3]) };
                     foreach (var picture in args.Skip(4))
                     {
-                        document.ImageSourceCollection.Add(picture);
+                        document.ImageSourceCollection.Add(Path.GetFullPath(picture));
                     }
                     document.Save(args[1]);
                     Console.WriteLine(args[1]);
