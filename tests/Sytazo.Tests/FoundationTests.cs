@@ -7,13 +7,6 @@ namespace Sytazo.Tests
 {
     public class FoundationTests
     {
-        private static string NewFolder()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "sytazo-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         [Theory]
         [InlineData("en-US", "Greeting", "Hello")]
         [InlineData("", "Greeting", "你好")]
@@ -21,7 +14,7 @@ namespace Sytazo.Tests
         [InlineData("en-US", "Missing.Key", "Missing.Key")]
         public void Lang_GivesTheChosenCulturesText_FirstCultureForEmptyOrUnknownName_KeyWhenMissing(string culture, string key, string expected)
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             File.WriteAllLines(Path.Combine(folder, "Lang.ini"), new[] { "zh-CN=中文", "en-US=English" });
             File.WriteAllLines(Path.Combine(folder, "zh-CN.ini"), new[] { "Greeting=你好" });
             File.WriteAllLines(Path.Combine(folder, "en-US.ini"), new[] { "Greeting=Hello" });
@@ -36,7 +29,7 @@ namespace Sytazo.Tests
         [Fact]
         public void Configurator_ValuesSetSurviveIntoANewInstance_MissingKeyGivesDefault()
         {
-            var file = Path.Combine(NewFolder(), "sub", "EasiSign.ini");
+            var file = Path.Combine(TempFolder.New(), "sub", "EasiSign.ini");
             var configurator = new Configurator(file);
             configurator.SetString("ShowingMode", "Single");
             configurator.SetInt32("CameraInterval", 500);

@@ -10,13 +10,6 @@ namespace Sytazo.Tests
 {
     public class PdfTests
     {
-        private static string NewFolder()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "sytazo-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         private static string Picture(string folder, string name, Color color)
         {
             var path = Path.Combine(folder, name);
@@ -44,7 +37,7 @@ namespace Sytazo.Tests
         [Fact]
         public void PicturesBecomeOnePageEachOfTheGivenSize()
         {
-            var reader = new PdfReader(TwoPagePdf(NewFolder()));
+            var reader = new PdfReader(TwoPagePdf(TempFolder.New()));
             Assert.Equal(2, reader.NumberOfPages);
             var size = reader.GetPageSize(2);
             Assert.Equal(300, size.Width);
@@ -54,7 +47,7 @@ namespace Sytazo.Tests
         [Fact]
         public void PdfBecomesOneJpegPerPageInOrder()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             var jpegs = PdfResolver.Resolve(TwoPagePdf(folder), folder);
             Assert.Equal(2, jpegs.Count);
             Assert.EndsWith("-00000001.jpg", jpegs[0]);
@@ -68,7 +61,7 @@ namespace Sytazo.Tests
         [Fact]
         public void GetFileListReachesIntoSubfoldersAndIgnoresAnEmptyPath()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             Directory.CreateDirectory(Path.Combine(folder, "sub", "deeper"));
             File.WriteAllText(Path.Combine(folder, "one.txt"), "1");
             File.WriteAllText(Path.Combine(folder, "sub", "deeper", "two.txt"), "2");

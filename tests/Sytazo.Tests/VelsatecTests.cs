@@ -20,13 +20,6 @@ namespace Sytazo.Tests
 {
     public class VelsatecTests
     {
-        private static string NewFolder()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), "velsatec-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
-        }
-
         private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -66,7 +59,7 @@ namespace Sytazo.Tests
         [Fact]
         public void ZipThenUnzipGivesTheFileBack()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             File.WriteAllText(Path.Combine(folder, "a.txt"), "hello");
             ZipCorporation.ZipFile(Path.Combine(folder, "a.txt"), Path.Combine(folder, "a.zip"));
             ZipCorporation.DeCompressionZip(Path.Combine(folder, "a.zip"), Path.Combine(folder, "out"));
@@ -76,7 +69,7 @@ namespace Sytazo.Tests
         [Fact]
         public void UnzipRefusesAnEntryOutsideTheFolder()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             var zip = Path.Combine(folder, "evil.zip");
             using (var stream = new ZipOutputStream(File.Create(zip)))
             {
@@ -90,7 +83,7 @@ namespace Sytazo.Tests
         [Fact]
         public void DownloadResumesAPartialFile()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             Directory.CreateDirectory(Path.Combine(folder, "pkg"));
             var content = new byte[5000];
             new Random(1).NextBytes(content);
@@ -113,15 +106,15 @@ namespace Sytazo.Tests
         [Fact]
         public void DownloadFromADeadAddressReturnsFalse()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             Assert.False(HttpWebRequestTool.Download("http://127.0.0.1:" + FreePort() + "/p.bin", Path.Combine(folder, "p.bin")));
         }
 
         [Fact]
         public void FilePathInfoPlacesTheVersionsInTheInstallFolderAndRefusesOneOutside()
         {
-            var param = new Param(Path.Combine(NewFolder(), "none.json"));
-            param.AppParam.InstallPath = NewFolder();
+            var param = new Param(Path.Combine(TempFolder.New(), "none.json"));
+            param.AppParam.InstallPath = TempFolder.New();
             var info = new UpdateInfo { OriginVersionCode = "1", TargtargetVersionCode = "2", DownloadUrl = "http://127.0.0.1/packages/App_2.zip" };
             var paths = new FilePathInfo(param, info);
             Assert.Equal(Path.Combine(param.AppParam.InstallPath, "2"), paths.TargetPackagePath);
@@ -145,7 +138,7 @@ namespace Sytazo.Tests
         [Fact]
         public void UsageDataWaitsInTheCacheUntilTheServerTakesIt()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             var port = FreePort();
             var param = Installed(folder, port);
             UserAnalyzeService.LycheeShareUserAnalyze = new LycheeShareUserAnalyze(param);
@@ -173,7 +166,7 @@ namespace Sytazo.Tests
         [Fact]
         public void UpdateOverlaysThePackageOnTheOriginVersionOnce()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             var port = FreePort();
             var param = Installed(folder, port);
             var server = StartServer(folder, port);
@@ -196,7 +189,7 @@ namespace Sytazo.Tests
         [Fact]
         public void TheServiceAnswersPrepareUpdateAndTellsWhenTheServerIsDown()
         {
-            var folder = NewFolder();
+            var folder = TempFolder.New();
             var port = FreePort();
             Installed(folder, port);
             var servicePort = FreePort();
