@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using System.Linq;
 using Sytazo.IO.Configuration;
 
 namespace Sytazo.EasiSign.Utils
@@ -133,14 +132,7 @@ namespace Sytazo.EasiSign.Utils
         /// </summary>
         public IList<KeyValuePair<string, string>> Languages
         {
-            get
-            {
-                return File.ReadAllLines(CultureManager.LanguageConfigFile)
-                    .Select(line => line.Split(new[] { '=' }, 2))
-                    .Where(parts => parts.Length == 2)
-                    .Select(parts => new KeyValuePair<string, string>(parts[0].Trim(), parts[1].Trim()))
-                    .ToList();
-            }
+            get { return CultureManager.Cultures; }
         }
 
         /// <summary>

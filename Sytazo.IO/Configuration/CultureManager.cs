@@ -22,6 +22,11 @@ namespace Sytazo.IO.Configuration
         public static string LanguageConfigFile { get; set; }
 
         /// <summary>
+        /// LanguageConfigFile 列出的语言（名称，显示名），按文件中的顺序。
+        /// </summary>
+        public static List<KeyValuePair<string, string>> Cultures => IniFile.Read(LanguageConfigFile);
+
+        /// <summary>
         /// 当前语言的文本。
         /// </summary>
         internal static Dictionary<string, string> Texts { get; private set; } = new Dictionary<string, string>();
@@ -33,7 +38,7 @@ namespace Sytazo.IO.Configuration
         /// </summary>
         public static void SetCurrentCulture(string name)
         {
-            var cultures = IniFile.Read(LanguageConfigFile).Select(p => p.Key).ToList();
+            var cultures = Cultures.Select(p => p.Key).ToList();
             if (!cultures.Contains(name))
                 name = cultures.FirstOrDefault();
             var texts = new Dictionary<string, string>();
