@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using Sytazo.IO.Configuration;
 
 namespace Sytazo.EasiSign.Utils
@@ -117,7 +118,12 @@ namespace Sytazo.EasiSign.Utils
         /// </summary>
         public string AppLang
         {
-            get { return EasiSignConfigurator.GetString(LanguageString, string.Empty); }
+            get
+            {
+                // 尚未保存语言时，使用中的是 Lang.ini 列出的第一种语言
+                var lang = EasiSignConfigurator.GetString(LanguageString, string.Empty);
+                return string.IsNullOrEmpty(lang) ? Languages.Select(p => p.Key).FirstOrDefault() ?? string.Empty : lang;
+            }
             set
             {
                 EasiSignConfigurator.SetString(LanguageString, value);

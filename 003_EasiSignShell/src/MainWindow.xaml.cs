@@ -33,9 +33,16 @@ namespace EasiSign.Shell
                 RootGrid.Background = new ImageBrush(new BitmapImage(new Uri(ServiceManager.MainBackgroundPath, UriKind.RelativeOrAbsolute))) { Stretch = Stretch.Fill };
             }
             CoverBorder.Background = ServiceManager.CoverBrush;
+            InitTitle();
             if (ServiceManager.EasiSignShowMode == ShowingMode.Double)
             {
                 PageGrid.Width = 1200;
+                // 双页内容图在左右两页上各显示一次
+                if (ServiceManager.DoublePageContentBrush is TileBrush doublePageBrush)
+                {
+                    doublePageBrush.TileMode = TileMode.Tile;
+                    doublePageBrush.Viewport = new Rect(0, 0, 0.5, 1);
+                }
                 PageGrid.Background = ServiceManager.DoublePageContentBrush;
             }
             else
@@ -54,6 +61,24 @@ namespace EasiSign.Shell
                 }
             }
             PageListBox.ItemsSource = PageList.Pages;
+        }
+
+        /// <summary>
+        /// 编辑器保存的标题，以保存的字体、字号（按当前区域格式写入）、粗细和颜色显示；未保存标题时不显示
+        /// </summary>
+        private void InitTitle()
+        {
+            var config = EditorServiceManager.AppConfigService;
+            var title = config.EasiSignConfigurator.Get(config.TitleString, string.Empty);
+            if (string.IsNullOrEmpty(title))
+            {
+                return;
+            }
+            TitleTextBlock.Text = title;
+            TitleTextBlock.FontFamily = new FontFamily(config.EasiSignConfigurator.Get(config.TitleFontFamilyString, TitleTextBlock.FontFamily.Source));
+            TitleTextBlock.FontSize = config.EasiSignConfigurator.Get(config.TitleFontSizeString, TitleTextBlock.FontSize);
+            TitleTextBlock.FontWeight = (FontWeight)new FontWeightConverter().ConvertFromString(config.EasiSignConfigurator.Get(config.TitleFontWeightString, "Normal"));
+            TitleTextBlock.Foreground = (Brush)new BrushConverter().ConvertFromString(config.EasiSignConfigurator.Get(config.TitleForegroundString, "#FF000000"));
         }
 
         #region 签名

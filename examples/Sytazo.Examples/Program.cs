@@ -28,8 +28,8 @@ namespace Sytazo.Examples
                     Console.WriteLine(args[1]);
                     return 0;
                 case "jpegs":
-                    // jpegs <in.pdf> <temp folder>
-                    foreach (var jpeg in PdfResolver.Resolve(args[1], args[2]))
+                    // jpegs <in.pdf> <temp folder> (made absolute: Ghostscript runs in the PDF's folder)
+                    foreach (var jpeg in PdfResolver.Resolve(args[1], Path.GetFullPath(args[2])))
                     {
                         Console.WriteLine(jpeg);
                     }

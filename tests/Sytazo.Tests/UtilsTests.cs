@@ -96,6 +96,7 @@ namespace Sytazo.Tests
             config.InitializeLanguage();
             Assert.Equal("是", Lang.Get("EasiSign.Editor.Yes"));
             Assert.Equal(new[] { "zh-CN", "en-US" }, config.Languages.Select(language => language.Key));
+            Assert.Equal("zh-CN", config.AppLang);
             string changed = null;
             var properties = new List<string>();
             Action<string> onChanged = language => changed = language;
