@@ -210,6 +210,7 @@ namespace EasiSign.Shell
             catch (Exception e)
             {
                 LogService.WriteError("list wrong        " + e);
+                return;
             }
             xmlDoc.Save(fileName);
         }

@@ -466,7 +466,10 @@ namespace Sytazo.EasiSign.Editor
             }
             dia.Close();
             var folderBrowser = new System.Windows.Forms.FolderBrowserDialog();
-            folderBrowser.ShowDialog();
+            if (folderBrowser.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            {
+                return;
+            }
             EasiSignCreator.CreateEasiSign(folderBrowser.SelectedPath);
         }
 

@@ -104,10 +104,9 @@ namespace Sytazo.EasiSign.Editor
 
         private void OnChanged(DependencyPropertyChangedEventArgs e)
         {
-            // Runs on every change of BeenSet, to true or to false, and always fades the button
-            // out. With the default HoldEnd fill, the opacity stays at 0 until another animation
-            // replaces it.
-            InsertButton.BeginAnimation(OpacityProperty, _leaveAnimation);
+            // Set, the button fades out and shows again only under the pointer; reset, it fades
+            // back in, since hovering no longer animates it.
+            InsertButton.BeginAnimation(OpacityProperty, (bool)e.NewValue ? _leaveAnimation : _enterAnimation);
         }
 
         private void InitAnimation()

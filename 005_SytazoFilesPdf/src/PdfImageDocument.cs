@@ -26,13 +26,15 @@ namespace Sytazo.Files.Pdf
         public void Save(string targetFile)
         {
             var document = new Document();
+            FileStream stream = null;
             try
             {
                 // Page size comes from PageWidth and PageHeight, which must be set before Save; at
                 // zero the pages have no area.
                 document.SetPageSize(new Rectangle(0, 0, this.PageWidth, this.PageHeight));
                 document.SetMargins(0f,0f,0f,0f);
-                PdfWriter.GetInstance(document, new FileStream(targetFile, FileMode.Create));
+                stream = new FileStream(targetFile, FileMode.Create);
+                PdfWriter.GetInstance(document, stream);
                 document.Open();
                 foreach (var imagepath in this.ImageSourceCollection)
                 {
@@ -45,8 +47,15 @@ namespace Sytazo.Files.Pdf
             finally
             {
                 // Close runs even when an image fails to load, so the output file is still
-                // finished.
-                document.Close();
+                // finished; without a page it throws, and the file is closed all the same.
+                try
+                {
+                    document.Close();
+                }
+                finally
+                {
+                    stream?.Close();
+                }
             }
         }
     }

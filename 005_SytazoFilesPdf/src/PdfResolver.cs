@@ -40,10 +40,12 @@ namespace Sytazo.Files.Pdf
             start.Arguments = "-dSAFER -dBATCH -dNOPAUSE -r150 -sDEVICE=jpeg -dGraphicsAlphaBits=4 " +
 "-sOutputFile=\"" + output_base + "\" \"" + fileName + "\"";
             start.FileName = "gswin32c.exe";
-            var process = new Process { StartInfo = start };
-            process.Start();
-            // Waits almost without limit; a hung renderer blocks this call.
-            process.WaitForExit(int.MaxValue);
+            using (var process = new Process { StartInfo = start })
+            {
+                process.Start();
+                // Waits almost without limit; a hung renderer blocks this call.
+                process.WaitForExit(int.MaxValue);
+            }
             //get result
             var arrDirs = new ArrayList();
             var arrFiles = new ArrayList();

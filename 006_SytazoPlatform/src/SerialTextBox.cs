@@ -81,6 +81,9 @@ namespace Sytazo.Platform
             // for the text box to appear.
             DefaultStyleKeyProperty.OverrideMetadata(typeof (SerialTextBox),
                 new FrameworkPropertyMetadata(typeof (SerialTextBox)));
+            // Not a tab stop itself: Tab and Shift+Tab reach the inner text box directly, so focus
+            // is never handed back to it from the outer control while leaving it.
+            IsTabStopProperty.OverrideMetadata(typeof (SerialTextBox), new FrameworkPropertyMetadata(false));
         }
 
         #endregion
@@ -108,7 +111,12 @@ namespace Sytazo.Platform
         public override void OnApplyTemplate()
         {
             // If the template has no element named PART_SerialHost, the first ContentPresenter
-            // below the control is used instead; with neither, the text box is never shown.
+            // below the control is used instead; with neither, the text box is never shown. The
+            // panel leaves the old template's presenter first, as it can have only one parent.
+            if (_serialHost != null)
+            {
+                _serialHost.Content = null;
+            }
             _serialHost = Template.FindName(SerialHostTemplateName, this) as ContentPresenter;
             if (_serialHost == null)
             {
@@ -123,8 +131,7 @@ namespace Sytazo.Platform
         protected override void OnGotFocus(RoutedEventArgs e)
         {
             base.OnGotFocus(e);
-            // Forwards focus so that tabbing to or clicking the control puts the caret in the
-            // inner text box.
+            // Forwards focus so that clicking the control puts the caret in the inner text box.
             _serialTextBox.Focus();
         }
         #endregion

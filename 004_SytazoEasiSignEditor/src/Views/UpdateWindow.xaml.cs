@@ -188,6 +188,7 @@ namespace Sytazo.EasiSign.Editor.Views
         {
             FirstPanel.Visibility = Visibility.Hidden;
             SecondPanel.Visibility = Visibility.Hidden;
+            ThirdPanel.Visibility = Visibility.Hidden;
             ErrorPanel.Visibility = Visibility.Visible;
 
             UpdateButton.Visibility = Visibility.Hidden;

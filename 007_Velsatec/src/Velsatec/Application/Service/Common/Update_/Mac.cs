@@ -13,17 +13,19 @@ namespace Velsatec.Application.Service.Common.Update_
         /// <returns>获取到的Mac值：获取失败返回null</returns>
         public static string GetMac()
         {
-            var mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
-            var moc = mc.GetInstances();
-            foreach (var o in moc)
+            using (var mc = new ManagementClass("Win32_NetworkAdapterConfiguration"))
+            using (var moc = mc.GetInstances())
             {
-                var mo = (ManagementObject)o;
-                
-                if ((bool)mo["IPEnabled"])
+                foreach (var o in moc)
                 {
-                    return mo["MacAddress"].ToString().ToUpper();
+                    using (var mo = (ManagementObject)o)
+                    {
+                        if ((bool)mo["IPEnabled"])
+                        {
+                            return mo["MacAddress"].ToString().ToUpper();
+                        }
+                    }
                 }
-                mo.Dispose();
             }
             return null;
         }

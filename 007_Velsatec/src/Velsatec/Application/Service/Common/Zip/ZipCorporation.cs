@@ -55,27 +55,29 @@ namespace Velsatec.Application.Service.Common.Zip
                         //存储解压缩后的文件的文件名
                         string strTempFile = vTempFile;
                         //打开该文件
-                        FileStream objFileStream = new FileStream(strTempFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-
-                        //定义解压缩后的文件的大小
-                        int intSize = 2048; //2Kb
-                        byte[] bytData = new byte[intSize];
-
-                        //分段读取压缩文件中的内容，之后写到解压缩的文件中，直到完成
-                        while (true)
+                        using (FileStream objFileStream = new FileStream(strTempFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                         {
-                            // Read returns 0 at the end of the current entry, not the whole
-                            // archive, so each loop copies exactly one entry.
-                            if ((intSize = objZipInputStream.Read(bytData, 0, bytData.Length)) > 0)
+
+                            //定义解压缩后的文件的大小
+                            int intSize = 2048; //2Kb
+                            byte[] bytData = new byte[intSize];
+
+                            //分段读取压缩文件中的内容，之后写到解压缩的文件中，直到完成
+                            while (true)
                             {
-                                objFileStream.Write(bytData, 0, intSize);
+                                // Read returns 0 at the end of the current entry, not the whole
+                                // archive, so each loop copies exactly one entry.
+                                if ((intSize = objZipInputStream.Read(bytData, 0, bytData.Length)) > 0)
+                                {
+                                    objFileStream.Write(bytData, 0, intSize);
+                                }
+                                else
+                                {
+                                    break;
+                                }
                             }
-                            else
-                            {
-                                break;
-                            }
+                            objFileStream.Close();
                         }
-                        objFileStream.Close();
                     }
                 }
             }

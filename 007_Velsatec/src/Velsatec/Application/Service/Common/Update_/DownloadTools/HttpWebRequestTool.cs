@@ -20,6 +20,7 @@ namespace Velsatec.Application.Service.Common.Update_.DownloadTools
         {
             long startPosition;
             FileStream fiStream;
+            WebResponse httpWebResponse = null;
 
             if (File.Exists(fileName))
             {
@@ -43,7 +44,7 @@ namespace Velsatec.Application.Service.Common.Update_.DownloadTools
                 httpWebRequest.Timeout = 30000;
                 httpWebRequest.ReadWriteTimeout = 50000;
 
-                var httpWebResponse = httpWebRequest.GetResponse();
+                httpWebResponse = httpWebRequest.GetResponse();
                 var responseStream = httpWebResponse.GetResponseStream();
                 Byte[] btContent = new Byte[1024];
                 if (responseStream == null)
@@ -66,6 +67,7 @@ namespace Velsatec.Application.Service.Common.Update_.DownloadTools
             catch (Exception)
             {
                 fiStream.Close();
+                httpWebResponse?.Close();
                 return false;
             }
         }
