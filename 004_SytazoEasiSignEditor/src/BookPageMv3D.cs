@@ -36,7 +36,7 @@ namespace Sytazo.EasiSign.Editor
         public double AngleEnd { get; set; }
 
         /// <summary>
-        /// 书页的四个角：书脊下、书脊上、外侧上、外侧下（GetCameraPosition 的顺序）
+        /// 书页的四个角：书脊下、书脊上、外侧上、外侧下（GetPagePositions 的顺序）
         /// </summary>
         public Point3DCollection MeshGeometry3DPositions { get; set; }
 

@@ -49,24 +49,15 @@ namespace Sytazo.EasiSign.Editor
                     Stretch = Stretch.Fill
                 }));
 
-        /// <summary>
-        /// The registered name keeps the spelling "SinlgePageContentBrush" because the XAML binding
-        /// uses that exact string. Correcting the spelling in only one place breaks the
-        /// SinglePageContentBorder background.
-        /// </summary>
-        public static readonly DependencyProperty SinlgePageContentBrushProperty =
-            DependencyProperty.Register("SinlgePageContentBrush", typeof (Brush), typeof (EditorMainWindow),
+        public static readonly DependencyProperty SinglePageContentBrushProperty =
+            DependencyProperty.Register("SinglePageContentBrush", typeof (Brush), typeof (EditorMainWindow),
                 new PropertyMetadata( new ImageBrush(new BitmapImage(new Uri(@"pack://application:,,,/EasiSign.Editor;component/Resources/Editor/image_single_content.png",
                     UriKind.RelativeOrAbsolute)))
                 {
                     Stretch = Stretch.Fill
                 }));
 
-        /// <summary>
-        /// The field name differs from the registered name "DoublePageContentLeftBrush". Bindings
-        /// resolve by the registered name, so that string must stay in step with the XAML.
-        /// </summary>
-        public static readonly DependencyProperty DoublePageConentLeftBrushProperty =
+        public static readonly DependencyProperty DoublePageContentLeftBrushProperty =
             DependencyProperty.Register("DoublePageContentLeftBrush", typeof (Brush), typeof (EditorMainWindow),
                 new PropertyMetadata(new ImageBrush(new BitmapImage(new Uri(@"pack://application:,,,/EasiSign.Editor;component/Resources/Editor/image_content_left.png",
                     UriKind.RelativeOrAbsolute)))
@@ -153,17 +144,18 @@ namespace Sytazo.EasiSign.Editor
         /// <summary>
         /// Another window of this app taking activation gets the dim overlay. A switch to another
         /// application only gets the lighter title bar. With the main window plus one
-        /// EasiSignDialog, i is 2 and the overlay shows. With the main window plus an UpdateWindow,
-        /// i is 2 - 1 = 1 and it does not. An open TipsWindow also suppresses the overlay.
+        /// EasiSignDialog, windowCount is 2 and the overlay shows. With the main window plus an
+        /// UpdateWindow, windowCount is 2 - 1 = 1 and it does not. An open TipsWindow also
+        /// suppresses the overlay.
         /// </summary>
         private void OnDeactivated(object sender, EventArgs eventArgs)
         {
-            var i = Application.Current.Windows.Count;
+            var windowCount = Application.Current.Windows.Count;
             if (Application.Current.Windows.OfType<UpdateWindow>().Any())
             {
-                i--;
+                windowCount--;
             }
-            if (i == 1||(Application.Current.Windows.OfType<TipsWindow>().Any())) //已没有更新弹窗
+            if (windowCount == 1||(Application.Current.Windows.OfType<TipsWindow>().Any())) //已没有更新弹窗
             {
                 TitleBar.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#edb859"));
                 return;
@@ -189,16 +181,16 @@ namespace Sytazo.EasiSign.Editor
             set { SetValue(DoublePageCoverBrushProperty, value); }
         }
 
-        public Brush SinlgePageContentBrush
+        public Brush SinglePageContentBrush
         {
-            get { return (Brush) GetValue(SinlgePageContentBrushProperty); }
-            set { SetValue(SinlgePageContentBrushProperty, value); }
+            get { return (Brush) GetValue(SinglePageContentBrushProperty); }
+            set { SetValue(SinglePageContentBrushProperty, value); }
         }
 
         public Brush DoublePageContentLeftBrush
         {
-            get { return (Brush) GetValue(DoublePageConentLeftBrushProperty); }
-            set { SetValue(DoublePageConentLeftBrushProperty, value); }
+            get { return (Brush) GetValue(DoublePageContentLeftBrushProperty); }
+            set { SetValue(DoublePageContentLeftBrushProperty, value); }
         }
 
         public Brush DoublePageContentRightBrush
@@ -216,10 +208,10 @@ namespace Sytazo.EasiSign.Editor
         /// </summary>
         private void TitleTextBox_OnPreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            var flag = e.Key == System.Windows.Input.Key.Delete || e.Key == System.Windows.Input.Key.Back ||
-                       e.Key == System.Windows.Input.Key.Left || e.Key == System.Windows.Input.Key.Right;
+            var isEditingKey = e.Key == System.Windows.Input.Key.Delete || e.Key == System.Windows.Input.Key.Back ||
+                               e.Key == System.Windows.Input.Key.Left || e.Key == System.Windows.Input.Key.Right;
             if (TitleTextBox.RenderSize.Width >= 605 &&
-                !flag &&  string.IsNullOrEmpty(TitleTextBox.SelectedText))
+                !isEditingKey &&  string.IsNullOrEmpty(TitleTextBox.SelectedText))
             {
                 e.Handled = true;
             }
@@ -255,7 +247,7 @@ namespace Sytazo.EasiSign.Editor
             // Fading the tips to 0 pairs with the fade-in after template selection.
             TitleTextBorder.BorderBrush = new SolidColorBrush(Colors.Transparent);
             TextEditorPanel.Visibility = Visibility.Hidden;
-            TempateTipsBorder.BeginAnimation(OpacityProperty, new DoubleAnimation(0, TimeSpan.FromSeconds(1)));
+            TemplateTipsBorder.BeginAnimation(OpacityProperty, new DoubleAnimation(0, TimeSpan.FromSeconds(1)));
         }
 
         /// <summary>
@@ -566,7 +558,7 @@ namespace Sytazo.EasiSign.Editor
                     Stretch = Stretch.Fill
                 }
             };
-            SinlgePageContentBrush = new ImageBrush(page.TakeWhileNotOnVisualTree());
+            SinglePageContentBrush = new ImageBrush(page.TakeWhileNotOnVisualTree());
             InsertSinglePageContentButton.BeenSet = true;
             InsertSinglePageContentButton.Text = Lang.Get("EasiSign.Editor.ModifyBookBackground");
             _singleSettingItemDictionary["Content"] = true;
@@ -634,8 +626,7 @@ namespace Sytazo.EasiSign.Editor
                 AngleStart = 180,
                 AngleEnd = 360
             };
-            var positionCollection = GetCameraPosition();
-            mv3D.MeshGeometry3DPositions = positionCollection;
+            mv3D.MeshGeometry3DPositions = GetPagePositions();
             mv3D.OnAnimationCompleted += () =>
             {
                 DoublePageContentLeftGrid.Visibility = Visibility.Visible;
@@ -658,8 +649,7 @@ namespace Sytazo.EasiSign.Editor
                 CenterY = .5
             };
             var mv3D = new BookPageMv3D(DoublePageCoverBrush, leftBrush);
-            var positionCollection = GetCameraPosition();
-            mv3D.MeshGeometry3DPositions = positionCollection;
+            mv3D.MeshGeometry3DPositions = GetPagePositions();
             mv3D.InitData();
             mv3D.OnAnimationCompleted += () =>
             {
@@ -711,7 +701,7 @@ namespace Sytazo.EasiSign.Editor
                         {
                             BeginTime = TimeSpan.FromSeconds(1)
                         };
-                        TempateTipsBorder.BeginAnimation(OpacityProperty, tipsAnimation);
+                        TemplateTipsBorder.BeginAnimation(OpacityProperty, tipsAnimation);
                     };
                 templateChangeWin.OnTemplateSelectCancel += () =>
                     {
@@ -719,7 +709,7 @@ namespace Sytazo.EasiSign.Editor
                         {
                             BeginTime = TimeSpan.FromSeconds(1)
                         };
-                        TempateTipsBorder.BeginAnimation(OpacityProperty, tipsAnimation);
+                        TemplateTipsBorder.BeginAnimation(OpacityProperty, tipsAnimation);
                     };
                 templateChangeWin.ShowDialog();
             }
@@ -729,26 +719,26 @@ namespace Sytazo.EasiSign.Editor
                 {
                     BeginTime = TimeSpan.FromSeconds(1)
                 };
-                TempateTipsBorder.BeginAnimation(OpacityProperty, tipsAnimation);
+                TemplateTipsBorder.BeginAnimation(OpacityProperty, tipsAnimation);
             }
         }
 
         /// <summary>
-        /// Despite the name, this returns the four corners of the flipping page quad, not a camera
-        /// position. The quad lies in the plane x = 0, spanning half the cover height above and
-        /// below y = 0 and running from z = 0 back to z = -width. For a 400×600 cover grid the
+        /// Returns the four corners of the flipping page quad. The quad lies in the plane x = 0,
+        /// spanning half the cover height above and below y = 0 and running from z = 0 back to
+        /// z = -width. For a 400×600 cover grid the
         /// corners are (0,-300,0), (0,300,0), (0,300,-400) and (0,-300,-400).
         /// </summary>
-        private Point3DCollection GetCameraPosition()
+        private Point3DCollection GetPagePositions()
         {
             // The page borders are Hidden rather than Collapsed, so DoublePageCoverGrid keeps its
             // measured size even while its border is not shown.
-            double z = DoublePageCoverGrid.ActualHeight/2;
+            double halfHeight = DoublePageCoverGrid.ActualHeight/2;
             double width = DoublePageCoverGrid.ActualWidth;
-            var p1 = new Point3D(0, -z, 0);
-            var p2 = new Point3D(0, z, 0);
-            var p3 = new Point3D(0, z, -width);
-            var p4 = new Point3D(0, -z, -width);
+            var p1 = new Point3D(0, -halfHeight, 0);
+            var p2 = new Point3D(0, halfHeight, 0);
+            var p3 = new Point3D(0, halfHeight, -width);
+            var p4 = new Point3D(0, -halfHeight, -width);
             return new Point3DCollection(new[] {p1, p2, p3, p4});
         }
 
@@ -969,7 +959,7 @@ namespace Sytazo.EasiSign.Editor
                     Stretch = Stretch.Fill
                 }
             };
-            SinlgePageContentBrush = new ImageBrush(singleContentPage.TakeWhileNotOnVisualTree());
+            SinglePageContentBrush = new ImageBrush(singleContentPage.TakeWhileNotOnVisualTree());
             InsertSinglePageContentButton.BeenSet = true;
             InsertSinglePageContentButton.Text = Lang.Get("EasiSign.Editor.ModifyBookBackground");
             _singleSettingItemDictionary["Content"] = true;

@@ -142,7 +142,7 @@ namespace Sytazo.EasiSign.Editor
         /// <summary>
         /// 仅允许输入6为数字（小键盘输入数字）
         /// </summary>
-        private void ConfirmPassword_OnPreviewKeyDownPassword_OnPreviewKeyDown(object sender, KeyEventArgs e)
+        private void ConfirmPassword_OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
             // The error clears on every key press, including keys that are then rejected.
             ErrorTipsLabel.Visibility = Visibility.Hidden;

@@ -33,7 +33,7 @@ namespace Sytazo.EasiSign.Editor.Views
             Unloaded += UpdateWindow_Unloaded;
         }
 
-        private bool IsUpdateServeiceRunning
+        private bool IsUpdateServiceRunning
         {
             get
             {
@@ -47,7 +47,7 @@ namespace Sytazo.EasiSign.Editor.Views
         {
             // The error panel and Ok button are already visible from the XAML, so only the text is
             // set and nothing is sent.
-            if (!IsUpdateServeiceRunning)
+            if (!IsUpdateServiceRunning)
             {
                 ErrorTextBlock.Text = "更新服务器连接失败，请重新启动电脑后，再进行更新！";
                 return;
