@@ -115,11 +115,11 @@ namespace Sytazo.Tests
         {
             var param = new Param(Path.Combine(TempFolder.New(), "none.json"));
             param.AppParam.InstallPath = TempFolder.New();
-            var info = new UpdateInfo { OriginVersionCode = "1", TargtargetVersionCode = "2", DownloadUrl = "http://127.0.0.1/packages/App_2.zip" };
+            var info = new UpdateInfo { OriginVersionCode = "1", TargetVersionCode = "2", DownloadUrl = "http://127.0.0.1/packages/App_2.zip" };
             var paths = new FilePathInfo(param, info);
             Assert.Equal(Path.Combine(param.AppParam.InstallPath, "2"), paths.TargetPackagePath);
             Assert.Equal(Path.Combine(param.AppParam.InstallPath, "App_2"), paths.UpdatePackageFolderPath);
-            info.TargtargetVersionCode = "../../etc";
+            info.TargetVersionCode = "../../etc";
             Assert.Throws<ArgumentException>(() => new FilePathInfo(param, info));
         }
 

@@ -98,7 +98,7 @@ namespace Velsatec.Application.Service.Common
             CopyFolder(filePathInfo.OriginPackagePath, filePathInfo.TargetPackagePath);
             CopyFolder(filePathInfo.UpdatePackageFolderPath, filePathInfo.TargetPackagePath);
             Directory.Delete(filePathInfo.UpdatePackageFolderPath, true);
-            param.AppParam.AppVersion = updateInfo.TargtargetVersionCode;
+            param.AppParam.AppVersion = updateInfo.TargetVersionCode;
             param.Save();
         }
 

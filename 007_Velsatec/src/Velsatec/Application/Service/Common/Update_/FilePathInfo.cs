@@ -41,7 +41,7 @@ namespace Velsatec.Application.Service.Common.Update_
             InstallPath = param.AppParam.InstallPath;
             
             OriginPackagePath = CombineWithinInstallPath(InstallPath, updateInfo.OriginVersionCode);
-            TargetPackagePath = CombineWithinInstallPath(InstallPath, updateInfo.TargtargetVersionCode);
+            TargetPackagePath = CombineWithinInstallPath(InstallPath, updateInfo.TargetVersionCode);
             UpdatePackagePath = Path.Combine(InstallPath, Path.GetFileName(updateInfo.DownloadUrl));
             UpdatePackageFolderPath = Path.Combine(InstallPath, Path.GetFileNameWithoutExtension(updateInfo.DownloadUrl));
         }

@@ -1,3 +1,5 @@
+using Newtonsoft.Json;
+
 namespace Velsatec.Application.Service.Common.Update_
 {
     /// <summary>
@@ -11,9 +13,10 @@ namespace Velsatec.Application.Service.Common.Update_
         public string OriginVersionCode { get; set; }
 
         /// <summary>
-        /// 目标版本号
+        /// 目标版本号（服务器的回答中名为 TargtargetVersionCode）
         /// </summary>
-        public string TargtargetVersionCode { get; set; }
+        [JsonProperty("TargtargetVersionCode")]
+        public string TargetVersionCode { get; set; }
 
         /// <summary>
         /// 升级包下载地址

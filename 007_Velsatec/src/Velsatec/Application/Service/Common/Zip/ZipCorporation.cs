@@ -6,7 +6,7 @@ namespace Velsatec.Application.Service.Common.Zip
 {
     public static class ZipCorporation
     {
-        public static void DeCompressionZip(string strSouceFile, string strDestFile)
+        public static void DeCompressionZip(string strSourceFile, string strDestFile)
         {
             //如果解压目录不存在，则创建一个
             if (!Directory.Exists(strDestFile))
@@ -21,7 +21,7 @@ namespace Velsatec.Application.Service.Common.Zip
                 strDestRoot += Path.DirectorySeparatorChar;
             }
             //读取压缩文件(zip文件)，准备解压缩
-            using (ZipInputStream objZipInputStream = new ZipInputStream(File.OpenRead(strSouceFile)))
+            using (ZipInputStream objZipInputStream = new ZipInputStream(File.OpenRead(strSourceFile)))
             {
                 //声明一个Zip变量
                 ZipEntry objZipEntry;
@@ -52,10 +52,8 @@ namespace Velsatec.Application.Service.Common.Zip
                             Directory.CreateDirectory(vTempDireName);
                         }
 
-                        //存储解压缩后的文件的文件名
-                        string strTempFile = vTempFile;
                         //打开该文件
-                        using (FileStream objFileStream = new FileStream(strTempFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                        using (FileStream objFileStream = new FileStream(vTempFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                         {
 
                             //定义解压缩后的文件的大小
@@ -87,29 +85,29 @@ namespace Velsatec.Application.Service.Common.Zip
         /// 压缩指定的文件，到指定的Zip文件。
         /// 通过这一系列的方法，可以进行单个文件的压缩。
         /// </summary>
-        /// <param name="strSouceFile">源文件的路径和文件名</param>
+        /// <param name="strSourceFile">源文件的路径和文件名</param>
         /// <param name="strDestFile">目标文件的路径和文件名</param>
-        public static void ZipFile(string strSouceFile, string strDestFile)
+        public static void ZipFile(string strSourceFile, string strDestFile)
         {
             using (ZipOutputStream zipOutputStream = new ZipOutputStream(File.Create(strDestFile)))
             {
                 // Level 5 trades speed against size on SharpZipLib's 0 to 9 scale.
                 zipOutputStream.SetLevel(5);
-                byte[] intBuffer = new byte[4096];
+                byte[] bytBuffer = new byte[4096];
                 // Only the file name is stored, so the archive holds one entry at its root with no
                 // folder path.
-                ZipEntry zipEntity = new ZipEntry(Path.GetFileName(strSouceFile));
+                ZipEntry zipEntity = new ZipEntry(Path.GetFileName(strSourceFile));
                 zipEntity.DateTime = DateTime.Now;
                 zipOutputStream.PutNextEntry(zipEntity);
-                using (FileStream objSoucreFile = File.OpenRead(strSouceFile))
+                using (FileStream objSourceFile = File.OpenRead(strSourceFile))
                 {
                     int intFileCount;
                     // The last pass writes zero bytes, which is harmless, so the loop needs no
                     // separate end check.
                     do
                     {
-                        intFileCount = objSoucreFile.Read(intBuffer, 0, intBuffer.Length);
-                        zipOutputStream.Write(intBuffer, 0, intFileCount);
+                        intFileCount = objSourceFile.Read(bytBuffer, 0, bytBuffer.Length);
+                        zipOutputStream.Write(bytBuffer, 0, intFileCount);
                     } while (intFileCount > 0);
                 }
                 //顺序不能改变，先finish,后close

@@ -53,11 +53,11 @@ namespace Velsatec.Application.Service.Common.Update_.DownloadTools
                     return false;
                 }
 
-                var intSize = responseStream.Read(btContent, 0, 1024);
+                var intSize = responseStream.Read(btContent, 0, btContent.Length);
                 while (intSize > 0)
                 {
                     fiStream.Write(btContent, 0, intSize);
-                    intSize = responseStream.Read(btContent, 0, 1024);
+                    intSize = responseStream.Read(btContent, 0, btContent.Length);
                 }
 
                 fiStream.Close();
