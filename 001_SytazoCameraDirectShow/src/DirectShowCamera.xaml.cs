@@ -91,13 +91,13 @@ namespace Sytazo.Camera.DirectShow
             // resolution below is still applied.
             UpdateCurrentDevice(cameraPath);
             //设置分辨率为 "最多分辨率的3/4"
-            IList<Resolution> ls = DeviceServiceManager.VideoInputService.GetAllAvailableResolution(cameraPath);
+            IList<Resolution> resolutions = DeviceServiceManager.VideoInputService.GetAllAvailableResolution(cameraPath);
             // A null or empty list leaves the size unchanged and does not start capture.
-            if (ls != null && ls.Any())
+            if (resolutions != null && resolutions.Any())
             {
                 // Picks the entry three quarters of the way into the list. Integer division keeps
                 // the index below Count: 4 entries give index 3, and 1 entry gives index 0.
-                var resolution = ls[ls.Count * 3 / 4];
+                var resolution = resolutions[resolutions.Count * 3 / 4];
                 DirectVideoCapture.DesiredPixelHeight = (int)resolution.Height;
                 DirectVideoCapture.DesiredPixelWidth = (int)resolution.Width;
                 Ratio = resolution.Width / resolution.Height;

@@ -15,7 +15,7 @@ namespace EasiNote.Service.UI
     {
         private Velsatec.Application.Service.Common.Communication_.Socket_.Client _tcpClient;
 
-        private bool isPipleTest = false;
+        private bool isPipeTest = false;
 
         public MainWindow()
         {
@@ -23,7 +23,7 @@ namespace EasiNote.Service.UI
             _tcpClient = new Velsatec.Application.Service.Common.Communication_.Socket_.Client();
             // Only when this flag is set are Install.bat run on load and Uninstall.bat run on
             // close.
-            if (isPipleTest)
+            if (isPipeTest)
             {
                 Loaded += (s, e) =>
                 {

@@ -243,8 +243,8 @@ namespace EasiSign.Shell
                     EditorServiceManager.AppConfigService.EasiSignConfigurator.SetString(EditorServiceManager.AppConfigService.DefaultContentBackgroundString, Path.Combine(EditorServiceManager.AppConfigService.AppStartDir, defaultContentBackgroundPath.Substring(defaultContentBackgroundPath.LastIndexOf("Temp"))));
                 }
                 //Warning! Careful! 注意！小心！Don't change the order!
-                var con = EditorServiceManager.AppConfigService.EasiSignConfigurator.Get(EditorServiceManager.AppConfigService.ContentBackgroundString, (string)null);
-                EditorServiceManager.AppConfigService.EasiSignConfigurator.SetString(EditorServiceManager.AppConfigService.ContentBackgroundString, Path.Combine(EditorServiceManager.AppConfigService.AppStartDir, con.Substring(con.LastIndexOf("Temp"))));
+                var contentBackground = EditorServiceManager.AppConfigService.EasiSignConfigurator.Get(EditorServiceManager.AppConfigService.ContentBackgroundString, (string)null);
+                EditorServiceManager.AppConfigService.EasiSignConfigurator.SetString(EditorServiceManager.AppConfigService.ContentBackgroundString, Path.Combine(EditorServiceManager.AppConfigService.AppStartDir, contentBackground.Substring(contentBackground.LastIndexOf("Temp"))));
                 if (ServiceManager.EasiSignShowMode == ShowingMode.Double)
                 {
                     var doubleCover = EditorServiceManager.AppConfigService.EasiSignConfigurator.Get(EditorServiceManager.AppConfigService.DoubleCoverString, (string)null);

@@ -50,7 +50,7 @@ namespace Sytazo.Files.Pdf
             var arrDirs = new ArrayList();
             var arrFiles = new ArrayList();
             GetFileList(outputDirectory, arrDirs, arrFiles);
-            filecoll.AddRange(from object file in arrFiles.Cast<object>() select @file.ToString());
+            filecoll.AddRange(from object file in arrFiles select file.ToString());
             // Not every file system lists in name order; the page numbers in the names give it.
             filecoll.Sort(StringComparer.Ordinal);
             return filecoll;
