@@ -325,7 +325,7 @@ namespace Sytazo.EasiSign.Editor
             TitleTextBox.FontWeight = e.FontWeight;
         }
 
-        private void TitleBarUC_OnOnMinimizeClick(object sender, EventArgs e)
+        private void TitleBarUC_OnOnMinimized(object sender, EventArgs e)
         {
             WindowState = WindowState.Minimized;
         }

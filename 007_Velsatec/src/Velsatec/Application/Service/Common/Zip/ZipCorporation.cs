@@ -96,9 +96,9 @@ namespace Velsatec.Application.Service.Common.Zip
                 byte[] bytBuffer = new byte[4096];
                 // Only the file name is stored, so the archive holds one entry at its root with no
                 // folder path.
-                ZipEntry zipEntity = new ZipEntry(Path.GetFileName(strSourceFile));
-                zipEntity.DateTime = DateTime.Now;
-                zipOutputStream.PutNextEntry(zipEntity);
+                ZipEntry zipEntry = new ZipEntry(Path.GetFileName(strSourceFile));
+                zipEntry.DateTime = DateTime.Now;
+                zipOutputStream.PutNextEntry(zipEntry);
                 using (FileStream objSourceFile = File.OpenRead(strSourceFile))
                 {
                     int intFileCount;
