@@ -55,7 +55,6 @@ namespace Velsatec.Application.Service.Common.Zip
                         //打开该文件
                         using (FileStream objFileStream = new FileStream(vTempFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                         {
-
                             //定义解压缩后的文件的大小
                             int intSize = 2048; //2Kb
                             byte[] bytData = new byte[intSize];
@@ -74,7 +73,6 @@ namespace Velsatec.Application.Service.Common.Zip
                                     break;
                                 }
                             }
-                            objFileStream.Close();
                         }
                     }
                 }
